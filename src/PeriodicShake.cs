@@ -1,0 +1,77 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class PeriodicShake : MonoBehaviour
+{
+	public float duration = 0.5f;
+	public float speed = 3f;
+	public float magnitude = 0.1f;
+
+	public bool test;
+
+
+	public void PlayShake()
+	{
+		// Restarts rather than stacking, so two shakes never write the camera together.
+		StopAllCoroutines();
+		StartCoroutine("Shake");
+	}
+
+	void Update() {
+
+		// Inspector trigger, cleared at once so it fires a single shake.
+		if (test) {
+			
+			test = false;
+		PlayShake();
+		
+		}
+
+	}
+
+	IEnumerator Shake()
+	{
+
+		float elapsed = 0.0f;
+
+		float randomStartX = UnityEngine.Random.Range(-1000.0f, 1000.0f);
+		float randomStartY = UnityEngine.Random.Range(-1000.0f, 1000.0f);
+
+		Vector3 originalCamPos = Camera.main.transform.position;
+
+		while (elapsed < duration)
+		{
+
+			elapsed += Time.deltaTime;
+
+			float percentComplete = elapsed / duration;
+			// Full strength for the first 75%, then linear to zero; at 87.5% the damper is 0.5.
+			float damper = 1.0f - Mathf.Clamp(4.0f * percentComplete - 3.0f, 0.0f, 1.0f);
+
+
+			// map noise to [-1, 1]
+			float alpha = Mathf.Sin(randomStartX + percentComplete * speed);
+			float beta = Mathf.Cos(randomStartY + percentComplete * speed);
+
+			alpha *= magnitude * damper;
+			beta *= magnitude * damper;
+
+
+
+			// x and y become the offset itself, not original plus offset; only z is kept.
+			Camera.main.transform.position = new Vector3(alpha, beta, originalCamPos.z);
+
+
+
+			yield return null;
+		}
+
+		// Restores the position captured when this shake began.
+		Camera.main.transform.position = originalCamPos;
+
+
+	}
+
+
+}
