@@ -52,7 +52,7 @@ public class idleHeroGameManager : MonoBehaviour
 
     public UIController uiController;
 
-    public heroController currHero;
+    public idleHuntHeroController currHero;
 
     public idleHuntHeroController currArcherHero;
 

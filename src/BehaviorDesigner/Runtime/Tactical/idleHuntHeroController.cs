@@ -300,6 +300,32 @@ namespace BehaviorDesigner.Runtime.Tactical {
             heroAnimatior.SetBool("forwardRun", false);
             heroAnimatior.SetBool("isDead", false);
         }
+        public void forwardStart() {
+            this.runStart();
+        }
+        public void forwardStop() {
+            this.runStop();
+        }
+        public void backwardStart() {
+            heroAnimatior.SetBool("victory", false);
+            heroAnimatior.SetBool("attackThrow", false);
+            heroAnimatior.SetBool("backwardRun", true);
+        }
+        public void backwardStop() {
+            this.isHeroStartShot = false;
+            heroAnimatior.SetBool("victory", false);
+            heroAnimatior.SetBool("attackThrow", false);
+            heroAnimatior.SetBool("backwardRun", false);
+            heroAnimatior.SetBool("isDead", false);
+        }
+        /// <summary>
+        /// The hero stands up again with full life and runs on.
+        /// </summary>
+        public void heroRecovery() {
+            attrib.currLife = attrib.MaxLife;
+            heroAnimatior.SetBool("isDead", false);
+            this.runStart();
+        }
 
         /// <summary>
         /// While a ShieldLife is active, every lethal hit is ignored. Otherwise one stored shield

@@ -1,0 +1,20 @@
+using TMPro;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void NewGameOpensOnTheMainMenuAtLevelOne()
+    {
+        using (var play = new Play())
+        {
+            Assert.True(play.UI.mainMunGrp.activeSelf);
+            Assert.Equal("关卡 1", play.Find("Canvas/mainMunGrp/LvelNum").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(1, play.Data.gameLevel);
+            // Level 1's two wolves are queued, then the end marker 25 past the last one.
+            Assert.Equal(3, play.Manager.currMonsterLevelList.Count);
+            Assert.Equal(ENEMY_TYPE.ENDPOINT, play.Manager.currMonsterLevelList[2].enemyType);
+            Assert.Equal(60f, play.Manager.currMonsterLevelList[2].spawnZ);
+        }
+    }
+}
