@@ -1392,6 +1392,7 @@ public class idleHeroGameManager : MonoBehaviour
     #region HeroController
     void Update()
     {
+        drawDenfenseWall();
     }
 
     public void gameAddMoney(int coinValue, bool isDiamond) {

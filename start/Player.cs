@@ -21,12 +21,13 @@ public static class Player
         Run("quit");
     }
 
-    /// <summary>Loads the game's scene, as the engine does when the app opens.</summary>
+    /// <summary>Loads the game's scene and runs its first frame, as the engine does when the app opens.</summary>
     public static void StartGame()
     {
         Engine.sceneBuilder = HuntScene.Build;
         Engine.sceneName = HuntScene.Name;
         HuntScene.Build(HuntScene.Name);
+        Engine.Frame();
     }
 
     /// <summary>Runs one command; false once the game has quit.</summary>

@@ -28,7 +28,6 @@ public sealed class Play : IDisposable
         AudioListener.pause = false;
         UnityEngine.Random.InitState(seed);
         Player.StartGame();
-        Do("wait 0.1");
     }
 
     public idleHeroGameManager Manager { get { return idleHeroGameManager.Instance; } }
@@ -41,6 +40,27 @@ public sealed class Play : IDisposable
     }
 
     public GameObject Find(string path) { return Player.Find(path); }
+
+    /// <summary>An active clone of a prefab that was spawned with no parent.</summary>
+    public GameObject Spawned(string prefab) { return Engine.roots.Find(r => r.name == prefab + "(Clone)" && r.activeSelf); }
+
+    public Transform Area(int id) { return Find("SceneGrp/BaseTribeGrp/mergeArea/area" + id).transform; }
+
+    public int UnitsIn(int area) { return Area(area).Find("heroGrp").GetComponentsInChildren<idleHuntHeroController>().Length; }
+
+    /// <summary>The mouse command at an area's place on the screen.</summary>
+    public void Mouse(string what, int area)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(Area(area).position);
+        Do(what + " " + (int)p.x + " " + (int)p.y);
+    }
+
+    /// <summary>Buys a unit, opens it and claims it with the menu's buttons.</summary>
+    public void BuyAndClaim()
+    {
+        Do("call UIController clickUpdateBtn 0", "call UIController getNewHero", "wait 0.2",
+            "call UIController clickClaimHeroBtn", "call Canvas/mainMunGrp SetActive true", "wait 1");
+    }
 
     public void Dispose()
     {
