@@ -31,7 +31,15 @@ namespace UnityEngine
         static readonly List<KeyValuePair<MonoBehaviour, IEnumerator>> coroutines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
-        internal static void Register(Component component) { components.Add(component); }
+        internal static readonly List<Collider> colliders = new List<Collider>();
+        internal static readonly List<Camera> cameras = new List<Camera>();
+
+        internal static void Register(Component component)
+        {
+            components.Add(component);
+            if (component is Collider collider) colliders.Add(collider);
+            if (component is Camera camera) cameras.Add(camera);
+        }
 
         internal static MethodInfo Find(Type type, string name, int parameters)
         {
@@ -216,6 +224,8 @@ namespace UnityEngine
             }
             roots.Clear();
             components.Clear();
+            colliders.Clear();
+            cameras.Clear();
             timers.Clear();
             coroutines.Clear();
             Physics.Clear();

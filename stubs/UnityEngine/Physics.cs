@@ -34,11 +34,12 @@ namespace UnityEngine
 
         Bounds WorldBox(Vector3 center, Vector3 size)
         {
+            transform.World(out Vector3 position, out Quaternion rotation, out Vector3 scale);
             Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue), max = -min;
             for (int i = 0; i < 8; i++)
             {
                 var corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
-                Vector3 p = transform.TransformPoint(center + Vector3.Scale(corner, size));
+                Vector3 p = position + rotation * Vector3.Scale(scale, center + Vector3.Scale(corner, size));
                 min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
                 max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
             }
@@ -76,6 +77,15 @@ namespace UnityEngine
     {
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
+        // As in the engine, queries see the colliders where the last physics step left them; one
+        // that came since is placed as it stands.
+        static Dictionary<Collider, Bounds> stepped = new Dictionary<Collider, Bounds>();
+
+        static Bounds BoundsOf(Collider collider)
+        {
+            return stepped.TryGetValue(collider, out Bounds box) ? box : collider.bounds;
+        }
+
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, float.PositiveInfinity);
@@ -88,10 +98,10 @@ namespace UnityEngine
             hitInfo = new RaycastHit();
             direction = direction.normalized;
             float nearest = maxDistance;
-            foreach (Component component in Engine.components)
+            foreach (Collider collider in Engine.colliders)
             {
-                if (!(component is Collider collider) || !collider.Live) continue;
-                Bounds box = collider.bounds;
+                if (!collider.Live) continue;
+                Bounds box = BoundsOf(collider);
                 float enter = 0, exit = float.PositiveInfinity;
                 for (int axis = 0; axis < 3 && enter <= exit; axis++)
                 {
@@ -123,9 +133,12 @@ namespace UnityEngine
         internal static void StepTriggers()
         {
             var live = new List<(Collider, Bounds)>();
-            foreach (Component component in Engine.components)
+            stepped = new Dictionary<Collider, Bounds>();
+            foreach (Collider collider in Engine.colliders)
             {
-                if (component is Collider collider && collider.Live) live.Add((collider, collider.bounds));
+                if (!collider.Live) continue;
+                stepped[collider] = collider.bounds;
+                live.Add((collider, stepped[collider]));
             }
             var now = new HashSet<(Collider, Collider)>();
             var entered = new List<(Collider, Collider)>();
@@ -156,6 +169,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void Clear() { touching.Clear(); }
+        internal static void Clear()
+        {
+            touching.Clear();
+            stepped.Clear();
+        }
     }
 }

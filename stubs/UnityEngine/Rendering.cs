@@ -14,9 +14,9 @@ namespace UnityEngine
         {
             get
             {
-                foreach (Component component in Engine.components)
+                foreach (Camera camera in Engine.cameras)
                 {
-                    if (component is Camera camera && !camera.destroyed && camera.enabled && camera.gameObject.activeInHierarchy && camera.CompareTag("MainCamera")) return camera;
+                    if (!camera.destroyed && camera.enabled && camera.gameObject.activeInHierarchy && camera.CompareTag("MainCamera")) return camera;
                 }
                 return null;
             }

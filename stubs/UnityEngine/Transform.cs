@@ -21,14 +21,30 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentTransform == null ? localPos : parentTransform.TransformPoint(localPos); }
+            get { World(out Vector3 p, out Quaternion r, out Vector3 s); return p; }
             set { localPos = parentTransform == null ? value : parentTransform.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
+            get { World(out Vector3 p, out Quaternion r, out Vector3 s); return r; }
             set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
+        }
+
+        /// <summary>The world position, rotation and scale, in one walk up the hierarchy.</summary>
+        internal void World(out Vector3 worldPosition, out Quaternion worldRotation, out Vector3 worldScale)
+        {
+            if (parentTransform == null)
+            {
+                worldPosition = localPos;
+                worldRotation = localRot;
+                worldScale = localScl;
+                return;
+            }
+            parentTransform.World(out Vector3 p, out Quaternion r, out Vector3 s);
+            worldPosition = p + r * Vector3.Scale(s, localPos);
+            worldRotation = r * localRot;
+            worldScale = Vector3.Scale(s, localScl);
         }
 
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
@@ -36,19 +52,14 @@ namespace UnityEngine
 
         internal Vector3 lossyScale
         {
-            get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
-        }
-
-        internal Vector3 TransformPoint(Vector3 point)
-        {
-            return position + rotation * Vector3.Scale(lossyScale, point);
+            get { World(out Vector3 p, out Quaternion r, out Vector3 s); return s; }
         }
 
         internal Vector3 InverseTransformPoint(Vector3 point)
         {
-            Vector3 local = Quaternion.Inverse(rotation) * (point - position);
-            Vector3 scale = lossyScale;
-            return new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
+            World(out Vector3 p, out Quaternion r, out Vector3 s);
+            Vector3 local = Quaternion.Inverse(r) * (point - p);
+            return new Vector3(local.x / s.x, local.y / s.y, local.z / s.z);
         }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
