@@ -420,6 +420,7 @@ public class UIController : MonoBehaviour
     }
     public void refreshGameStatusUI() 
     {
+        this.refreshFuryUI();
 
         // Each part refreshes only while its group is active, so calling this from anywhere is
         // cheap and has no effect on hidden groups.

@@ -74,6 +74,7 @@ public static class HuntScene
         manager.basePower = 2f;
         manager.baseMaxPower = 10f;
         manager.basePowerUpdatePercent = 0.1f;
+        manager.currMaxPower = 10f;
         manager.heroBaseBlood = 100;
         manager.heroBaseBloodUpdateAdd = 20;
         manager.heroBaseSpearNum = 5;
@@ -186,6 +187,7 @@ public static class HuntScene
     static GameObject MonsterPrefab(ENEMY_TYPE type)
     {
         GameObject go = Prefab(type.ToString().ToLower());
+        go.transform.position = new Vector3(0, Ground, 0);
         switch (type)
         {
             case ENEMY_TYPE.TORCH:

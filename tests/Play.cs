@@ -55,6 +55,20 @@ public sealed class Play : IDisposable
         Do(what + " " + (int)p.x + " " + (int)p.y);
     }
 
+    /// <summary>Presses the touch pad, then the start button, and waits for the camera.</summary>
+    public void StartFight()
+    {
+        Do("down 360 1000", "call GameManager startCurrGame", "wait 1.6");
+    }
+
+    /// <summary>Spawns one queued enemy of the level at spawnZ, the way the road does.</summary>
+    public idleHuntMonsterController Spawn(ENEMY_TYPE type, float spawnZ, float spawnX = 0)
+    {
+        Manager.currMonsterLevelList.Insert(0, new idleHeroGameManager.enemyConfig { enemyType = type, spawnZ = spawnZ, spawnX = spawnX });
+        Manager.checkWildLevelMonsterShow(0);
+        return Manager.currMonsterList[Manager.currMonsterList.Count - 1];
+    }
+
     /// <summary>Buys a unit, opens it and claims it with the menu's buttons.</summary>
     public void BuyAndClaim()
     {

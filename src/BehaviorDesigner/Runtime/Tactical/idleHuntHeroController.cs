@@ -161,6 +161,7 @@ namespace BehaviorDesigner.Runtime.Tactical {
             if (this.attrib.type != HERO_TYPE.NORMALMAN)
             {
                 UmbrellaAttact(this.aimCenter);
+                TryAttack();
             }
         }
         public float leftMaxAngle; public float rightMaxAngle;
