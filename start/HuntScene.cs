@@ -103,10 +103,11 @@ public static class HuntScene
         {
             Level(new[] { Enemy(ENEMY_TYPE.WOLF, 20, 0), Enemy(ENEMY_TYPE.WOLF, 35, 2.5f) }),
             Level(new[] { Enemy(ENEMY_TYPE.BOAR_1, 20, 0), Enemy(ENEMY_TYPE.BRANCH, 30, 0), Enemy(ENEMY_TYPE.DOOR, 40, 0), Enemy(ENEMY_TYPE.ROCK, 50, -2),
-                Enemy(ENEMY_TYPE.BEEHAVIE, 55, 0), Enemy(ENEMY_TYPE.TRACKDOOR, 65, -2), Enemy(ENEMY_TYPE.BOAR, 75, 0), Enemy(ENEMY_TYPE.BOAR_2, 85, 3) },
+                Enemy(ENEMY_TYPE.BEEHAVIE, 55, 0), Enemy(ENEMY_TYPE.TRACKDOOR, 65, -2), Enemy(ENEMY_TYPE.BOAR, 75, 0), Enemy(ENEMY_TYPE.ELEPHANT_2, 80, 0),
+                Enemy(ENEMY_TYPE.BOAR_2, 85, 3) },
                 Enemy(ENEMY_TYPE.TIGER_2, 100, 0)),
             Level(new[] { Enemy(ENEMY_TYPE.BEAR, 20, 0), Enemy(ENEMY_TYPE.DOOR, 35, 3), Enemy(ENEMY_TYPE.TIGER, 45, 0), Enemy(ENEMY_TYPE.BEAR_2, 55, -3),
-                Enemy(ENEMY_TYPE.BOAR_3, 60, 0), Enemy(ENEMY_TYPE.ELEPHANT_2, 65, 0), Enemy(ENEMY_TYPE.ELEPHANT, 75, 0) }),
+                Enemy(ENEMY_TYPE.BOAR_3, 60, 0), Enemy(ENEMY_TYPE.ELEPHANT, 75, 0) }),
         };
         manager.heroArmyConfigs = new[]
         {
@@ -142,7 +143,7 @@ public static class HuntScene
         arrowPrefab = Bullet("arrow");
         manager.hostageHeroPrefab = Prefab("hostage");
         Animator hostageAnimator = manager.hostageHeroPrefab.AddComponent<Animator>();
-        manager.hostageHeroPrefab.AddComponent<NavMeshAgent>().speed = 1f;
+        manager.hostageHeroPrefab.AddComponent<NavMeshAgent>().speed = 1.2f;
         Box(manager.hostageHeroPrefab, new Vector3(0.4f, 1.6f, 0.4f), false);
         var hostage = manager.hostageHeroPrefab.AddComponent<idleHuntHeroController>();
         hostage.attrib.type = HERO_TYPE.NORMALMAN;
@@ -250,7 +251,7 @@ public static class HuntScene
         go.tag = "animals";
         go.transform.rotation = Quaternion.Euler(0, 180, 0);
         Animator animator = go.AddComponent<Animator>();
-        go.AddComponent<NavMeshAgent>().speed = elephant ? 1f : bear ? 0.5f : 2f;
+        go.AddComponent<NavMeshAgent>().speed = elephant || bear ? 1f : 2f;
         Box(go, elephant ? new Vector3(1.6f, 2f, 2f) : bear ? new Vector3(1f, 1.4f, 1.2f) : new Vector3(0.6f, 1f, 1f), true);
         go.AddComponent<EnergyBarSpawnerUGUI>();
         var controller = go.AddComponent<idleHuntMonsterController>();
