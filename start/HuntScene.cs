@@ -201,7 +201,7 @@ public static class HuntScene
                 break;
             case ENEMY_TYPE.BRANCH:
                 go.tag = "jumpable";
-                Box(go, new Vector3(1.6f, 0.3f, 0.4f), true);
+                Box(go, new Vector3(1.6f, 0.6f, 0.4f), true);
                 break;
             case ENEMY_TYPE.DOOR:
                 go.tag = "doorObstacle";
