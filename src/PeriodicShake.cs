@@ -59,8 +59,7 @@ public class PeriodicShake : MonoBehaviour
 
 
 
-			// x and y become the offset itself, not original plus offset; only z is kept.
-			Camera.main.transform.position = new Vector3(alpha, beta, originalCamPos.z);
+			Camera.main.transform.position = new Vector3(originalCamPos.x + alpha, originalCamPos.y + beta, originalCamPos.z);
 
 
 

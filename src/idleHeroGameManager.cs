@@ -1209,6 +1209,7 @@ public class idleHeroGameManager : MonoBehaviour
         isRevived = false;
         // Must run before creatLevel, which reads gameStutasData.gameData.gameLevel.
         loadGame();
+        creatAreaHeros(true);
         // Keeps the screen from dimming during idle play.
         Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
 
@@ -1280,7 +1281,24 @@ public class idleHeroGameManager : MonoBehaviour
         currArcherHero.resetHero();
     }
 
+    /// <summary>
+    /// Rebuilds each saved army in its area, one copy per level, as addNewHero does.
+    /// </summary>
     public void creatAreaHeros(bool isInit) {
+        for (int i = 0; i < gameStutasData.gameData.heroAreaList.Count; i++)
+        {
+            gameSaveData.heroAreaAttribute army = gameStutasData.gameData.heroAreaList[i];
+            for (int j = 0; j < army.heroAreaLevel; j++)
+            {
+                Transform currHero = PoolBoss.Spawn(heroPrefabs[army.heroType].heroPrefab[army.heroAreaLevel - 1].transform, heroPrefabs[army.heroType].heroPrefab[army.heroAreaLevel - 1].transform.position, heroPrefabs[army.heroType].heroPrefab[army.heroAreaLevel - 1].transform.rotation, sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + army.areaID.ToString() + "/heroGrp"));
+
+                currHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[army.heroAreaLevel - 1].heroPos[j].transform.localPosition;
+                currHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = army.areaID;
+                currHero.localScale = new Vector3(2.857143f, 0.2f, 2.857143f);
+
+                currHeroList.Add(currHero.gameObject.GetComponent<idleHuntHeroController>());
+            }
+        }
     }
 
     public void creatGameData() {

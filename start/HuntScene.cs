@@ -523,6 +523,7 @@ public static class HuntScene
         UI("claimButton", army.transform, false).AddComponent<Button>();
 
         ui.shopMenuGrp = UI("shopMenuGrp", c, false);
+        ui.shopMenuGrp.AddComponent<PanelControl>();
         ui.settingMenuObj = UI("settingMenu", c, false);
         ui.musicOptionBtn = UI("musicOption", ui.settingMenuObj.transform);
         ui.musicOptionBtn.AddComponent<Toggle>();

@@ -92,7 +92,7 @@ public static class Player
         Engine.Frame();
     }
 
-    /// <summary>What a button or an event wired in the scene does: a message, or SetActive on the object.</summary>
+    /// <summary>What a button or an event wired in the scene does: a method of the object's scripts, or SetActive.</summary>
     static void Call(string[] a)
     {
         GameObject target = Find(a[1]);
@@ -109,8 +109,18 @@ public static class Player
             else if (bool.TryParse(a[3], out bool b)) value = b;
             else value = a[3];
         }
-        if (a[2] == "SetActive") target.SetActive((bool)value);
-        else target.SendMessage(a[2], value);
+        if (a[2] == "SetActive")
+        {
+            target.SetActive((bool)value);
+            return;
+        }
+        // A wired event calls its method whether or not the object is active.
+        bool received = false;
+        foreach (Component c in target.components.ToArray())
+        {
+            if (c is MonoBehaviour && Engine.Send(c, a[2], value)) received = true;
+        }
+        if (!received) Console.WriteLine("no " + a[2] + " on " + a[1]);
     }
 
     /// <summary>The object at a path whose first name is a root of the scene.</summary>

@@ -41,6 +41,23 @@ public sealed class Play : IDisposable
 
     public GameObject Find(string path) { return Player.Find(path); }
 
+    /// <summary>What the commands print.</summary>
+    public string Output(params string[] commands)
+    {
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            Do(commands);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     /// <summary>An active clone of a prefab that was spawned with no parent.</summary>
     public GameObject Spawned(string prefab) { return Engine.roots.Find(r => r.name == prefab + "(Clone)" && r.activeSelf); }
 
