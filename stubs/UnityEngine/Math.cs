@@ -17,17 +17,17 @@ namespace UnityEngine
         }
 
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
-        public static Vector3 one { get { return new Vector3(1, 1, 1); } }
+        internal static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
 
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+        internal float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         internal static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
         internal static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         internal static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
 
         /// <summary>Turns the direction of a toward b by t of the angle, and blends the lengths.</summary>
@@ -62,7 +62,7 @@ namespace UnityEngine
     {
         public float x, y;
 
-        public Vector2(float x, float y)
+        internal Vector2(float x, float y)
         {
             this.x = x;
             this.y = y;
@@ -76,7 +76,7 @@ namespace UnityEngine
     {
         public float x, y, z, w;
 
-        public Quaternion(float x, float y, float z, float w)
+        internal Quaternion(float x, float y, float z, float w)
         {
             this.x = x;
             this.y = y;
@@ -99,7 +99,7 @@ namespace UnityEngine
             return AngleAxis(y, 0, 1, 0) * AngleAxis(x, 1, 0, 0) * AngleAxis(z, 0, 0, 1);
         }
 
-        public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+        internal static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
         public Vector3 eulerAngles
         {
@@ -130,7 +130,7 @@ namespace UnityEngine
             return d >= 359.9999f ? 0f : d;
         }
 
-        public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
         internal static Quaternion LookRotation(Vector3 forward)
         {
@@ -200,7 +200,7 @@ namespace UnityEngine
     {
         public float r, g, b, a;
 
-        public Color(float r, float g, float b, float a = 1f)
+        internal Color(float r, float g, float b, float a = 1f)
         {
             this.r = r;
             this.g = g;
@@ -225,7 +225,7 @@ namespace UnityEngine
     {
         public float x, y, width, height;
 
-        public Rect(float x, float y, float width, float height)
+        internal Rect(float x, float y, float width, float height)
         {
             this.x = x;
             this.y = y;
@@ -238,14 +238,14 @@ namespace UnityEngine
     {
         public Vector3 center, size;
 
-        public Bounds(Vector3 center, Vector3 size)
+        internal Bounds(Vector3 center, Vector3 size)
         {
             this.center = center;
             this.size = size;
         }
 
-        public Vector3 min { get { return center - size / 2; } }
-        public Vector3 max { get { return center + size / 2; } }
+        internal Vector3 min { get { return center - size / 2; } }
+        internal Vector3 max { get { return center + size / 2; } }
 
         internal bool Intersects(Bounds other)
         {
@@ -258,7 +258,7 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
 
-        public Ray(Vector3 origin, Vector3 direction)
+        internal Ray(Vector3 origin, Vector3 direction)
         {
             this.origin = origin;
             this.direction = direction.normalized;

@@ -10,7 +10,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
+        internal AudioClip clip;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }

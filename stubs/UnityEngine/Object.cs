@@ -25,7 +25,7 @@ namespace UnityEngine
         /// Clones the whole hierarchy and copies the components' fields; references that point
         /// inside the original are pointed at the clone's own objects.
         /// </summary>
-        public static T Instantiate<T>(T original) where T : Object
+        internal static T Instantiate<T>(T original) where T : Object
         {
             GameObject source = original is Component c ? c.gameObject : (GameObject)(Object)original;
             var map = new Dictionary<Object, Object>();
@@ -142,11 +142,11 @@ namespace UnityEngine
 
         public string tag = "Untagged";
 
-        public GameObject(string name) : this(name, null)
+        internal GameObject(string name) : this(name, null)
         {
         }
 
-        public GameObject(string name, params Type[] componentTypes)
+        internal GameObject(string name, params Type[] componentTypes)
         {
             this.name = name;
             bool rect = componentTypes != null && Array.IndexOf(componentTypes, typeof(RectTransform)) >= 0;
@@ -163,7 +163,7 @@ namespace UnityEngine
         public Transform transform { get { return ownTransform; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return isActiveSelf; } }
-        public bool activeInHierarchy
+        internal bool activeInHierarchy
         {
             get { return isActiveSelf && !destroyed && (ownTransform.parent == null || ownTransform.parent.gameObject.activeInHierarchy); }
         }
@@ -189,7 +189,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type type)
+        internal Component AddComponent(Type type)
         {
             var component = (Component)Activator.CreateInstance(type, true);
             if (type.Assembly != typeof(Object).Assembly) FillSerialized(component, 0);
@@ -244,7 +244,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the named method on every MonoBehaviour of this object, as the engine does.</summary>
-        public void SendMessage(string methodName, object value = null)
+        internal void SendMessage(string methodName, object value = null)
         {
             if (!activeInHierarchy) return;
             bool received = false;
@@ -269,9 +269,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() where T : class { return owner.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : class { return owner.GetComponentsInChildren<T>(); }
 
-        public T GetComponentInParent<T>() where T : class { return owner.GetComponentInParent<T>(); }
         public bool CompareTag(string value) { return owner.tag == value; }
-        public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component

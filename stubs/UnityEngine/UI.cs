@@ -44,12 +44,8 @@ namespace UnityEngine.UI
 
     public class Toggle : MonoBehaviour
     {
-        public class ToggleEvent : Events.UnityEvent<bool>
-        {
-        }
-
         bool on;
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        public Events.UnityEvent<bool> onValueChanged = new Events.UnityEvent<bool>();
 
         /// <summary>A change sends onValueChanged, as the engine's toggle does.</summary>
         public bool isOn
