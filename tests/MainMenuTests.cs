@@ -5,7 +5,7 @@ using Xunit;
 
 public class MainMenuTests
 {
-    static idleHeroGameManager.heroArmyAttrib Unit(int type, int level)
+    internal static idleHeroGameManager.heroArmyAttrib Unit(int type, int level)
     {
         return new idleHeroGameManager.heroArmyAttrib { heroType = type, level = level };
     }
@@ -76,11 +76,6 @@ public class MainMenuTests
 
 public class MergeRuleTests
 {
-    static idleHeroGameManager.heroArmyAttrib Unit(int type, int level)
-    {
-        return new idleHeroGameManager.heroArmyAttrib { heroType = type, level = level };
-    }
-
     [Fact]
     public void PurchasesArePricedByLevelAndRefusedWithoutMoneyOrRoom()
     {
@@ -94,7 +89,7 @@ public class MergeRuleTests
             play.Do("call UIController clickUpdateBtn 0");
             Assert.Equal((12, 0), (play.Data.heroLevel, play.Data.gameMoney));
 
-            for (int i = 0; i < 3; i++) play.Manager.addNewHero(Unit(0, 1));
+            for (int i = 0; i < 3; i++) play.Manager.addNewHero(MainMenuTests.Unit(0, 1));
             play.Data.gameMoney = 1000;
             play.Do("wait 0.1", "call UIController clickUpdateBtn 0");
             Assert.Equal((12, 1000), (play.Data.heroLevel, play.Data.gameMoney));
@@ -133,7 +128,7 @@ public class MergeRuleTests
     {
         using (var play = new Play())
         {
-            play.Manager.addNewHero(Unit(1, 2));
+            play.Manager.addNewHero(MainMenuTests.Unit(1, 2));
             play.Do("wait 1");
             play.Mouse("down", 0);
             play.Mouse("move", 5);
@@ -155,8 +150,8 @@ public class MergeRuleTests
     {
         using (var play = new Play())
         {
-            play.Manager.addNewHero(Unit(0, 1));
-            play.Manager.addNewHero(Unit(1, 1));
+            play.Manager.addNewHero(MainMenuTests.Unit(0, 1));
+            play.Manager.addNewHero(MainMenuTests.Unit(1, 1));
             play.Do("wait 1");
             play.Mouse("down", 0);
             play.Mouse("move", 1);
@@ -168,9 +163,9 @@ public class MergeRuleTests
             Assert.Equal(Vector3.zero, play.Area(0).Find("heroGrp").localPosition);
             Assert.Empty(body.block.colors);
 
-            play.Manager.addNewHero(Unit(2, 5));
+            play.Manager.addNewHero(MainMenuTests.Unit(2, 5));
             play.Data.unlockedAreaNum = 4;
-            play.Manager.addNewHero(Unit(2, 5));
+            play.Manager.addNewHero(MainMenuTests.Unit(2, 5));
             play.Do("wait 1");
             play.Mouse("down", 3);
             play.Mouse("move", 2);

@@ -45,12 +45,12 @@ public class SettingsTests
         {
             play.Data.gameMoney = 300;
             play.BuyAndClaim();
-            play.Manager.addNewHero(new idleHeroGameManager.heroArmyAttrib { heroType = 0, level = 1 });
+            play.Manager.addNewHero(MainMenuTests.Unit(0, 1));
             play.Do("wait 1");
             play.Mouse("down", 1);
             play.Mouse("move", 0);
             play.Mouse("up", 0);
-            play.Manager.addNewHero(new idleHeroGameManager.heroArmyAttrib { heroType = 2, level = 3 });
+            play.Manager.addNewHero(MainMenuTests.Unit(2, 3));
             play.Data.gameLevel = 2;
             play.Do("call UIController musicOptionClick true", "call UIController soundEffectOptionClick true", "quit");
 
