@@ -420,10 +420,11 @@ public class UIController : MonoBehaviour
     }
     public void refreshGameStatusUI() 
     {
+        // Fury's bar refreshes, and ends fury once drained, every time. Each other part refreshes
+        // only while its group is active, so calling this from anywhere is cheap and has no effect
+        // on hidden groups.
         this.refreshFuryUI();
 
-        // Each part refreshes only while its group is active, so calling this from anywhere is
-        // cheap and has no effect on hidden groups.
         if (skillGrp.activeSelf)
         {
             // Skill slots 0 to 3 map to the attack, move, aim range and life levels. A level of 0
