@@ -38,10 +38,7 @@ public static class HuntScene
         cameraObject.tag = "MainCamera";
         cameraObject.transform.rotation = Quaternion.Euler(45, 0, 0);
         cameraObject.AddComponent<Camera>();
-        manager.gameAudioListerner = cameraObject.AddComponent<AudioListener>();
         manager.bgmController = cameraObject.AddComponent<AudioSource>();
-        manager.bgmFightScene = new AudioClip { name = "bgmFight" };
-        manager.bgmController.clip = manager.bgmFightScene;
         DOTweenAnimation cameraTween = Tween(cameraObject, DOTweenAnimation.Kind.LocalMove, FightCameraPos, 1.5f);
         cameraTween.onCompleteTarget = managerObject;
         cameraTween.onCompleteMessage = "finishedCameraFight";
@@ -372,7 +369,6 @@ public static class HuntScene
         GameObject road = Node("MoveBg", null, Vector3.zero);
         manager.sceneCenter = Node("sceneCenter", road.transform, Vector3.zero).transform;
         manager.gameScenes = new[] { GameScene(road, 0, "tree", "flower"), GameScene(road, 1, "pine", "stone") };
-        manager.currScene = manager.gameScenes[0].currScene;
         manager.moveBgController = road.AddComponent<idleHeroMoveBg>();
         manager.moveBgController.roadMonsterWidth = RoadWidth;
 

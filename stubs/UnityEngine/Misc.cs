@@ -10,7 +10,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        internal AudioClip clip;
         public bool isPlaying { get; private set; }
 
         public void Play() { isPlaying = true; }
