@@ -155,6 +155,8 @@ public class MergeRuleTests
             play.Do("wait 1");
             play.Mouse("down", 0);
             play.Mouse("move", 1);
+            Vector3 over = play.Area(1).Find("heroGrp").position;
+            Assert.Equal(new Vector3(over.x, 0.5f, over.z), play.Area(0).Find("heroGrp").position);
             MeshRenderer body = play.Area(0).Find("heroGrp").GetComponentInChildren<idleHuntHeroController>()._renderer as MeshRenderer;
             Assert.Equal(Color.red, body.block.colors["_Color"]);
             Assert.True(play.Find("Canvas/mainMunGrp/heroLevelInforGrp/levelBg").GetComponent<DG.Tweening.DOTweenAnimation>().tween.IsPlaying());
