@@ -114,13 +114,7 @@ public static class Player
             target.SetActive((bool)value);
             return;
         }
-        // A wired event calls its method whether or not the object is active.
-        bool received = false;
-        foreach (Component c in target.components.ToArray())
-        {
-            if (c is MonoBehaviour && Engine.Send(c, a[2], value)) received = true;
-        }
-        if (!received) Console.WriteLine("no " + a[2] + " on " + a[1]);
+        if (!target.Call(a[2], value)) Console.WriteLine("no " + a[2] + " on " + a[1]);
     }
 
     /// <summary>The object at a path whose first name is a root of the scene.</summary>

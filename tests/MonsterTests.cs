@@ -6,17 +6,6 @@ using Xunit;
 
 public class MonsterTests
 {
-    /// <summary>A fight with the tutorial done, an empty queue and one shield for the hunter.</summary>
-    static Play Fight()
-    {
-        var play = new Play();
-        play.Manager.tutorialSetFinished(999);
-        play.Manager.currMonsterLevelList.Clear();
-        play.StartFight();
-        play.Manager.currHeroShieldNum = 1;
-        return play;
-    }
-
     static void Sturdy(idleHuntMonsterController monster)
     {
         monster.startHealth = 1000;
@@ -26,7 +15,7 @@ public class MonsterTests
     [Fact]
     public void WolvesChaseJumpAndStopOnceTheyHaveRunPast()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(1))
         {
             idleHuntMonsterController wolf = play.Spawn(ENEMY_TYPE.WOLF, 14);
             Sturdy(wolf);
@@ -62,7 +51,7 @@ public class MonsterTests
     [Fact]
     public void ABearPouncesAfterSevenSecondsAndCatchesItsHostage()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(1))
         {
             idleHuntMonsterController bear = play.Spawn(ENEMY_TYPE.BEAR, 22);
             Sturdy(bear);
@@ -88,7 +77,7 @@ public class MonsterTests
     [Fact]
     public void AKilledBearsHostageCheersTurnsAndLeaves()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(1))
         {
             idleHuntMonsterController bear = play.Spawn(ENEMY_TYPE.BEAR, 12);
             idleHuntHeroController hostage = bear.currAtkHero.GetComponent<idleHuntHeroController>();
@@ -107,7 +96,7 @@ public class MonsterTests
     [Fact]
     public void AnElephantJoinsTheHeroesAndMarksLanes()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(1))
         {
             idleHuntMonsterController elephant = play.Spawn(ENEMY_TYPE.ELEPHANT, 14);
             Sturdy(elephant);
@@ -137,7 +126,7 @@ public class MonsterTests
     [Fact]
     public void TheLastElephantsDeathPlacesTheEndPoint()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(1))
         {
             idleHuntMonsterController first = play.Spawn(ENEMY_TYPE.ELEPHANT_2, 14), last = play.Spawn(ENEMY_TYPE.ELEPHANT, 16);
             float z = last.transform.position.z;
@@ -154,7 +143,7 @@ public class MonsterTests
     [Fact]
     public void DizzinessStopsAMonsterForItsTime()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(1))
         {
             play.Data.dizzyLevel = 10;
             idleHuntMonsterController wolf = play.Spawn(ENEMY_TYPE.WOLF, 14);
@@ -176,7 +165,7 @@ public class MonsterTests
     [Fact]
     public void AFallenBeehiveKillsTheAnimalsUnderIt()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(1))
         {
             idleHuntMonsterController hive = play.Spawn(ENEMY_TYPE.BEEHAVIE, 30), wolf = play.Spawn(ENEMY_TYPE.WOLF, 30);
             Sturdy(wolf);

@@ -78,6 +78,17 @@ public sealed class Play : IDisposable
         Do("down 360 1000", "call GameManager startCurrGame", "wait 1.6");
     }
 
+    /// <summary>A fight with the tutorial done, an empty queue and the given shields.</summary>
+    public static Play Fight(int shields)
+    {
+        var play = new Play();
+        play.Manager.tutorialSetFinished(999);
+        play.Manager.currMonsterLevelList.Clear();
+        play.StartFight();
+        play.Manager.currHeroShieldNum = shields;
+        return play;
+    }
+
     /// <summary>Spawns one queued enemy of the level at spawnZ, the way the road does.</summary>
     public idleHuntMonsterController Spawn(ENEMY_TYPE type, float spawnZ, float spawnX = 0)
     {

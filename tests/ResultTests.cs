@@ -7,16 +7,6 @@ using Xunit;
 
 public class ResultTests
 {
-    static Play Fight(int shields = 0)
-    {
-        var play = new Play();
-        play.Manager.tutorialSetFinished(999);
-        play.Manager.currMonsterLevelList.Clear();
-        play.StartFight();
-        play.Manager.currHeroShieldNum = shields;
-        return play;
-    }
-
     /// <summary>A monster of the queue moved onto the hunter's path, its agent off.</summary>
     static idleHuntMonsterController AtHero(Play play, ENEMY_TYPE type, float ahead)
     {
@@ -31,7 +21,7 @@ public class ResultTests
     [Fact]
     public void AWolfKillsAnUnshieldedHunterAndTheLossMenuSaysWhy()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(0))
         {
             idleHuntMonsterController wolf = play.Spawn(ENEMY_TYPE.WOLF, 20);
             wolf.currentHealth = 1000;
@@ -51,7 +41,7 @@ public class ResultTests
     [Fact]
     public void AShieldTakesTheLethalHitAndThenHitsAreIgnored()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(0))
         {
             play.Data.heroLifeLevel = 1;
             play.Manager.resetHeroPos();
@@ -71,7 +61,7 @@ public class ResultTests
     [Fact]
     public void TorchesRedRoadsAndBlastsKillForTheirOwnReasons()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(0))
         {
             AtHero(play, ENEMY_TYPE.TORCH, 0);
             play.Do("wait 0.1");
@@ -91,7 +81,7 @@ public class ResultTests
     [Fact]
     public void ABranchMakesTheHunterJump()
     {
-        using (var play = Fight())
+        using (var play = Play.Fight(0))
         {
             AtHero(play, ENEMY_TYPE.BRANCH, 0);
             play.Do("wait 0.3");
@@ -105,7 +95,7 @@ public class ResultTests
     [Fact]
     public void TheEndPointWinsAndTheWinMenuRollsSkillsAndCoins()
     {
-        using (var play = Fight(1))
+        using (var play = Play.Fight(1))
         {
             play.Spawn(ENEMY_TYPE.WOLF, 40);
             AtHero(play, ENEMY_TYPE.ENDPOINT, 0);

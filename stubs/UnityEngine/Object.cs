@@ -246,13 +246,19 @@ namespace UnityEngine
         /// <summary>Calls the named method on every MonoBehaviour of this object, as the engine does.</summary>
         internal void SendMessage(string methodName, object value = null)
         {
-            if (!activeInHierarchy) return;
+            if (activeInHierarchy && !Call(methodName, value)) Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
+        }
+
+        /// <summary>Calls the named method on every MonoBehaviour of this object, active or not, as a
+        /// wired event does; false when none has it.</summary>
+        internal bool Call(string methodName, object value)
+        {
             bool received = false;
             foreach (Component component in components.ToArray())
             {
                 if (component is MonoBehaviour && Engine.Send(component, methodName, value)) received = true;
             }
-            if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
+            return received;
         }
     }
 
