@@ -689,6 +689,7 @@ public class idleHeroGameManager : MonoBehaviour
                                         heroPrefabs[currHeroMoveAtrrib.heroType].heroPrefab[currHeroMoveAtrrib.heroAreaLevel - 1].transform.rotation, 
                                         sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area"+ i.ToString() +"/heroGrp"));
                                         currHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[currHeroMoveAtrrib.heroAreaLevel - 1].heroPos[j].transform.localPosition;
+                                        currHero.gameObject.GetComponent<idleHuntHeroController>().stopNavFunc();
                                         currHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = i;
                                         currHero.localScale = new Vector3(2.857143f, 0.2f, 2.857143f);
                                         currHeroList.Add(currHero.gameObject.GetComponent<idleHuntHeroController>());
@@ -766,6 +767,7 @@ public class idleHeroGameManager : MonoBehaviour
                                                     heroPrefabs[gameStutasData.gameData.heroAreaList[i].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].transform.rotation, 
                                                     sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[i].areaID.ToString() + "/heroGrp"));
                                                     currHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].heroPos[j].transform.localPosition;
+                                                    currHero.gameObject.GetComponent<idleHuntHeroController>().stopNavFunc();
                                                     currHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = currHeroLocateAreaIndex;
                                                     currHero.localScale = new Vector3(2.857143f, 0.2f, 2.857143f);
                                                     currHeroList.Add(currHero.gameObject.GetComponent<idleHuntHeroController>());
@@ -1238,6 +1240,7 @@ public class idleHeroGameManager : MonoBehaviour
     }
 
     public void setMainMenuCameraPos() {
+        heroMainCamera.position = heroMainCameraOriPos;
     }
 
     public bool isCameraToFightPos;
@@ -1293,6 +1296,7 @@ public class idleHeroGameManager : MonoBehaviour
                 Transform currHero = PoolBoss.Spawn(heroPrefabs[army.heroType].heroPrefab[army.heroAreaLevel - 1].transform, heroPrefabs[army.heroType].heroPrefab[army.heroAreaLevel - 1].transform.position, heroPrefabs[army.heroType].heroPrefab[army.heroAreaLevel - 1].transform.rotation, sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + army.areaID.ToString() + "/heroGrp"));
 
                 currHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[army.heroAreaLevel - 1].heroPos[j].transform.localPosition;
+                currHero.gameObject.GetComponent<idleHuntHeroController>().stopNavFunc();
                 currHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = army.areaID;
                 currHero.localScale = new Vector3(2.857143f, 0.2f, 2.857143f);
 
@@ -1634,6 +1638,7 @@ public class idleHeroGameManager : MonoBehaviour
             currHero = PoolBoss.Spawn(heroPrefabs[heroAttrib.heroType].heroPrefab[heroAttrib.level - 1].transform, heroPrefabs[heroAttrib.heroType].heroPrefab[heroAttrib.level - 1].transform.position, heroPrefabs[heroAttrib.heroType].heroPrefab[heroAttrib.level - 1].transform.rotation, sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + lastNewHeroPutAreaID.ToString() + "/heroGrp"));
 
             currHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[heroAttrib.level - 1].heroPos[i].transform.localPosition;
+            currHero.gameObject.GetComponent<idleHuntHeroController>().stopNavFunc();
             currHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = lastNewHeroPutAreaID;
             currHero.localScale = new Vector3(2.857143f, 0.2f, 2.857143f);
 
@@ -1710,6 +1715,7 @@ public class idleHeroGameManager : MonoBehaviour
         isGameStarted = false;
         isCameraToFightPos = false;
         isReloading = false;
+        setMainMenuCameraPos();
 
         uiController.resetUI();
         uiController.showMainMenu();
@@ -1728,6 +1734,7 @@ public class idleHeroGameManager : MonoBehaviour
 
         isGameStarted = false;
         isCameraToFightPos = false;
+        setMainMenuCameraPos();
 
         uiController.resetUI();
         uiController.showMainMenu();

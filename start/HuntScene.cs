@@ -34,7 +34,7 @@ public static class HuntScene
         manager.uiController = ui;
         SetNumbers(manager);
 
-        GameObject cameraObject = Node("Main Camera", null, MenuCameraPos);
+        GameObject cameraObject = Node("MainCamera", null, MenuCameraPos);
         cameraObject.tag = "MainCamera";
         cameraObject.transform.rotation = Quaternion.Euler(45, 0, 0);
         cameraObject.AddComponent<Camera>();

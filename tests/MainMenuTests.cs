@@ -25,7 +25,7 @@ public class MainMenuTests
 
             play.Do("call UIController clickClaimHeroBtn", "wait 1");
             Assert.Null(play.Find("NewHeroCamera/newHeroArmyGrp").GetComponentInChildren<idleHuntHeroController>());
-            Assert.Equal(1, play.UnitsIn(0));
+            play.AssertInSlots(0, 1);
             var army = Assert.Single(play.Data.heroAreaList);
             Assert.Equal((0, 1, 0), (army.areaID, army.heroAreaLevel, army.heroType));
             Assert.True(play.Find("Canvas/mainMunGrp/tutorialMergeGrp").activeSelf);
@@ -66,7 +66,7 @@ public class MainMenuTests
 
             var army = Assert.Single(play.Data.heroAreaList);
             Assert.Equal((0, 2), (army.areaID, army.heroAreaLevel));
-            Assert.Equal(2, play.UnitsIn(0));
+            play.AssertInSlots(0, 2);
             Assert.Equal(0, play.UnitsIn(1));
             Assert.True(play.Manager.isTutorialFinished(0));
             Assert.False(play.Find("Canvas/mainMunGrp/tutorialMergeGrp").activeSelf);

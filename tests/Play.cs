@@ -65,6 +65,14 @@ public sealed class Play : IDisposable
 
     public int UnitsIn(int area) { return Area(area).Find("heroGrp").GetComponentsInChildren<idleHuntHeroController>().Length; }
 
+    /// <summary>The area holds an army of the level, each copy at its slot of heroPosAttribs.</summary>
+    public void AssertInSlots(int area, int level)
+    {
+        idleHuntHeroController[] copies = Area(area).Find("heroGrp").GetComponentsInChildren<idleHuntHeroController>();
+        Assert.Equal(level, copies.Length);
+        for (int j = 0; j < level; j++) Assert.Equal(Manager.heroPosAttribs[level - 1].heroPos[j].transform.localPosition, copies[j].transform.localPosition);
+    }
+
     /// <summary>The mouse command at an area's place on the screen.</summary>
     public void Mouse(string what, int area)
     {

@@ -191,6 +191,25 @@ public class AfterResultTests
     }
 
     [Fact]
+    public void AfterAWinTheNextLevelsMenuLooksAtTheBoardAgain()
+    {
+        using (var play = new Play())
+        {
+            play.Manager.addNewHero(MainMenuTests.Unit(0, 1));
+            play.StartFight();
+            play.Manager.showLevelResult(true);
+            play.Do("wait 2.1", "call GameManager nextLevel");
+            Assert.Equal(HuntScene.MenuCameraPos, Camera.main.transform.position);
+            play.Do("down 197 414");
+            Assert.Equal("areaHeld", play.Area(0).Find("areaBg").GetComponent<MeshRenderer>().material.name);
+            play.Do("up 197 414");
+            play.StartFight();
+            Assert.True(play.Manager.isCameraToFightPos);
+            Assert.Equal(HuntScene.FightCameraPos, Camera.main.transform.position);
+        }
+    }
+
+    [Fact]
     public void RestartGoesStraightBackIntoTheFightAndTheMenuButtonDoesNot()
     {
         using (var play = new Play())
@@ -205,6 +224,7 @@ public class AfterResultTests
 
             play.Do("call GameManager backToMenuLevel");
             Assert.False(play.Manager.isGameStarted || play.Manager.isCameraToFightPos);
+            Assert.Equal(HuntScene.MenuCameraPos, Camera.main.transform.position);
             Assert.True(play.UI.mainMunGrp.activeSelf);
         }
     }

@@ -57,7 +57,8 @@ public class SettingsTests
             play.Restart();
             Assert.Equal((2, 205), (play.Data.gameLevel, play.Data.gameMoney));
             Assert.Equal(2, play.Data.heroAreaList.Count);
-            Assert.Equal((2, 3), (play.UnitsIn(0), play.UnitsIn(1)));
+            play.AssertInSlots(0, 2);
+            play.AssertInSlots(1, 3);
             Assert.Equal(0, play.UnitsIn(2));
             Assert.True(play.Manager.isTutorialFinished(0) && play.Manager.isTutorialFinished(1));
             Assert.False(play.Data.isMusicOn || play.Data.isSoundOn);

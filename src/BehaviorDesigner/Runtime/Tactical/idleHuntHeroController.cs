@@ -60,6 +60,11 @@ namespace BehaviorDesigner.Runtime.Tactical {
             }
             
             resetHero();
+            // A fresh copy of a merge area's army stands at the slot its spawner gave it.
+            if (this.attrib.type != HERO_TYPE.NORMALMAN)
+            {
+                stopNavFunc();
+            }
         }
 
 
