@@ -1774,6 +1774,9 @@ public class idleHeroGameManager : MonoBehaviour
         isRevived = true;
         currHero.heroRecovery();
         isGameStarted = true;
+        // The death's pending result and its switched-off touch pad end with the revive.
+        isWaitingForResult = false;
+        touchPadController.activated = true;
         
         uiController.resultMenu.SetActive(false);
         uiController.gamestateGrp.SetActive(false);

@@ -99,12 +99,13 @@ public static class HuntScene
         manager.levelConfigs = new[]
         {
             Level(new[] { Enemy(ENEMY_TYPE.WOLF, 20, 0), Enemy(ENEMY_TYPE.WOLF, 35, 2.5f) }),
-            Level(new[] { Enemy(ENEMY_TYPE.BOAR_1, 20, 0), Enemy(ENEMY_TYPE.BRANCH, 30, 0), Enemy(ENEMY_TYPE.DOOR, 40, 0), Enemy(ENEMY_TYPE.ROCK, 50, -2),
-                Enemy(ENEMY_TYPE.BEEHAVIE, 55, 0), Enemy(ENEMY_TYPE.TRACKDOOR, 65, -2), Enemy(ENEMY_TYPE.BOAR, 75, 0), Enemy(ENEMY_TYPE.ELEPHANT_2, 80, 0),
-                Enemy(ENEMY_TYPE.BOAR_2, 85, 3) },
-                Enemy(ENEMY_TYPE.TIGER_2, 100, 0)),
-            Level(new[] { Enemy(ENEMY_TYPE.BEAR, 20, 0), Enemy(ENEMY_TYPE.DOOR, 35, 3), Enemy(ENEMY_TYPE.TIGER, 45, 0), Enemy(ENEMY_TYPE.BEAR_2, 55, -3),
-                Enemy(ENEMY_TYPE.BOAR_3, 60, 0), Enemy(ENEMY_TYPE.ELEPHANT, 75, 0) }),
+            // Past the first door row, levels 2 and 3 go on beyond the spawn horizon (about 90 spawnZ ahead).
+            Level(new[] { Enemy(ENEMY_TYPE.BOAR_1, 20, 0), Enemy(ENEMY_TYPE.BRANCH, 30, 0), Enemy(ENEMY_TYPE.DOOR, 40, 0), Enemy(ENEMY_TYPE.ROCK, 150, -2),
+                Enemy(ENEMY_TYPE.BEEHAVIE, 160, 0), Enemy(ENEMY_TYPE.TRACKDOOR, 175, -2), Enemy(ENEMY_TYPE.BOAR, 190, 0), Enemy(ENEMY_TYPE.ELEPHANT_2, 200, 0),
+                Enemy(ENEMY_TYPE.BOAR_2, 210, 3) },
+                Enemy(ENEMY_TYPE.TIGER_2, 220, 0)),
+            Level(new[] { Enemy(ENEMY_TYPE.BEAR, 20, 0), Enemy(ENEMY_TYPE.DOOR, 35, 3), Enemy(ENEMY_TYPE.TIGER, 140, 0), Enemy(ENEMY_TYPE.BEAR_2, 150, -3),
+                Enemy(ENEMY_TYPE.BOAR_3, 160, 0), Enemy(ENEMY_TYPE.ELEPHANT, 175, 0) }),
         };
         manager.heroArmyConfigs = new[]
         {

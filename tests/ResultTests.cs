@@ -230,12 +230,13 @@ public class AfterResultTests
     }
 
     [Fact]
-    public void ReviveStandsTheHunterUpAndTheFightGoesOn()
+    public void ReviveStandsTheHunterUpAndTheFightGoesOnToItsNextResult()
     {
         using (var play = new Play())
         {
             play.StartFight();
             idleHuntHeroController hero = play.Manager.currHero;
+            hero.Attack(Vector3.zero);
             hero.attrib.currLife = 0;
             hero.deadStart();
             play.Do("wait 1.6");
@@ -244,8 +245,14 @@ public class AfterResultTests
             Assert.True(play.Manager.isGameStarted && play.Manager.isRevived);
             Assert.False(hero.heroAnimatior.GetBool("isDead"));
             Assert.True(hero.heroAnimatior.GetBool("forwardRun"));
+            Assert.False(hero.isHeroStartShot);
             Assert.Equal(hero.attrib.MaxLife, hero.attrib.currLife);
             Assert.False(play.UI.resultMenu.activeSelf);
+            Assert.True(play.Manager.touchPadController.activated);
+
+            hero.deadStart();
+            play.Do("wait 1.6");
+            Assert.True(play.UI.resultMenu.activeSelf);
         }
     }
 

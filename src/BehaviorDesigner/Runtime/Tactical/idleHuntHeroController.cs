@@ -325,11 +325,11 @@ namespace BehaviorDesigner.Runtime.Tactical {
             heroAnimatior.SetBool("isDead", false);
         }
         /// <summary>
-        /// The hero stands up again with full life and runs on.
+        /// The hero stands up again with full life, drops a throw the death cut short, and runs on.
         /// </summary>
         public void heroRecovery() {
             attrib.currLife = attrib.MaxLife;
-            heroAnimatior.SetBool("isDead", false);
+            this.runStop();
             this.runStart();
         }
 
