@@ -307,7 +307,7 @@ public static class HuntScene
         hunter.handSpear = Node("handSpear", go.transform, new Vector3(0.2f, 1.2f, 0f));
         hunter.shieldBack = Node("shieldBack", go.transform, new Vector3(0, 1f, -0.2f));
         hunter.shieldHand = Node("shieldHand", go.transform, new Vector3(-0.2f, 1f, 0.2f), false);
-        Node("ShieldLife", go.transform, Vector3.up, false);
+        Node("ShieldLife", go.transform, Vector3.up, false).AddComponent<ParticleSystem>().duration = 2f;
         GameObject body = Node("Stickman_01.c", go.transform, Vector3.zero);
         hunter._renderer = body.AddComponent<MeshRenderer>();
         Node("furyEffect", body.transform, Vector3.up, false);
@@ -362,6 +362,7 @@ public static class HuntScene
     {
         GameObject road = Node("RedRoad", Node(name, group.transform, Vector3.zero).transform, Vector3.zero, false);
         road.tag = "skillAtk";
+        road.AddComponent<ParticleSystem>().duration = 1f;
         Box(road, new Vector3(width, 1f, 9f), true).center = new Vector3(0, 0.5f, 4f);
     }
 
@@ -483,6 +484,7 @@ public static class HuntScene
         for (int i = 0; i < 4; i++) UI("levelNum", UI("skill" + i, ui.skillGrp.transform).transform).AddComponent<TextMeshProUGUI>();
         ui.lowBloodEffect = UI("lowBloodEffect", state.transform, false);
         ui.scratchEffect = UI("scratchEffect", state.transform, false);
+        ui.scratchEffect.AddComponent<ParticleSystem>().duration = 0.5f;
 
         GameObject result = UI("resultMenu", c, false);
         ui.resultMenu = result;

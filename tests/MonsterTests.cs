@@ -112,6 +112,7 @@ public class MonsterTests
             Assert.True(elephant.animator.GetBool("isWalking"));
             play.Do("wait 2");
             Assert.True(elephant.animator.GetBool("isAttacking"));
+            Assert.False(heroes.Find("thirdRedRoadGrp/RedRoad").gameObject.activeSelf);
 
             elephant.Damage(700, 1);
             play.Do("wait 0.7");

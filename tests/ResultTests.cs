@@ -39,7 +39,7 @@ public class ResultTests
     }
 
     [Fact]
-    public void AShieldTakesTheLethalHitAndThenHitsAreIgnored()
+    public void AShieldTakesTheLethalHitIgnoresHitsWhileItShowsAndThenEnds()
     {
         using (var play = Play.Fight(0))
         {
@@ -55,6 +55,12 @@ public class ResultTests
             play.Do("wait 2");
             Assert.True(play.Manager.isGameStarted);
             Assert.False(play.UI.resultMenu.activeSelf);
+            Assert.False(play.Find("HeroGrp/hero/ShieldLife").activeSelf);
+
+            AtHero(play, ENEMY_TYPE.TORCH, 0);
+            play.Do("wait 0.1");
+            Assert.False(play.Manager.isGameStarted);
+            Assert.Equal("Burned by a torch", play.UI.currFailReasongStr);
         }
     }
 

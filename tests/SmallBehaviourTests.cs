@@ -122,6 +122,8 @@ public class SmallBehaviourTests
             Assert.True(play.UI.scratchEffect.activeSelf && play.UI.lowBloodEffect.activeSelf);
             play.Do("call UIController showScrach");
             Assert.Equal(turn, play.UI.scratchEffect.transform.localEulerAngles);
+            play.Do("call Canvas/gamestateGrp SetActive true", "wait 0.6");
+            Assert.False(play.UI.scratchEffect.activeSelf);
             play.Do("call UIController resetUI");
             Assert.False(play.UI.lowBloodEffect.activeSelf);
 

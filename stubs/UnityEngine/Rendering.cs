@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's camera and renderers. Nothing is drawn: a renderer holds what the
-// scripts set on it (material, colour, property block), and the start's `show` prints it.
+// Stand-in for the Unity engine's camera, renderers and particle systems. Nothing is drawn: a renderer
+// holds what the scripts set on it (material, colour, property block), and the start's `show` prints
+// it; a particle system only keeps the time its object shows.
 using System;
 using System.Collections.Generic;
 
@@ -103,5 +104,22 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
+    }
+
+    /// <summary>A one-shot effect whose stop action is Disable: it plays when its object turns on and
+    /// turns the object off again once its duration has run, as the engine's effects end themselves.</summary>
+    public sealed class ParticleSystem : Behaviour
+    {
+        internal float duration = 5f;
+
+        void OnEnable()
+        {
+            Engine.AddTimer(this, "Stop", duration, -1f, () => gameObject.SetActive(false));
+        }
+
+        void OnDisable()
+        {
+            Engine.CancelTimers(this, null);
+        }
     }
 }
