@@ -10,6 +10,10 @@ public class PeriodicShake : MonoBehaviour
 
 	public bool test;
 
+	// The camera's place before the first of a run of shakes; a restarted shake keeps it.
+	Vector3 originalCamPos;
+	bool isShaking;
+
 
 	public void PlayShake()
 	{
@@ -38,7 +42,10 @@ public class PeriodicShake : MonoBehaviour
 		float randomStartX = UnityEngine.Random.Range(-1000.0f, 1000.0f);
 		float randomStartY = UnityEngine.Random.Range(-1000.0f, 1000.0f);
 
-		Vector3 originalCamPos = Camera.main.transform.position;
+		if (!isShaking) {
+			originalCamPos = Camera.main.transform.position;
+			isShaking = true;
+		}
 
 		while (elapsed < duration)
 		{
@@ -66,8 +73,9 @@ public class PeriodicShake : MonoBehaviour
 			yield return null;
 		}
 
-		// Restores the position captured when this shake began.
+		// Restores the position captured before the first shake began.
 		Camera.main.transform.position = originalCamPos;
+		isShaking = false;
 
 
 	}

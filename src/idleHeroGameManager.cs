@@ -705,6 +705,7 @@ public class idleHeroGameManager : MonoBehaviour
                                         for (int j = 0; j < currHeroControllerArray.Length; j++)
                                         {
                                             PoolBoss.Despawn(currHeroControllerArray[j].transform, false);
+                                            currHeroList.Remove(currHeroControllerArray[j]);
                                         }
                                     }
 
@@ -886,10 +887,10 @@ public class idleHeroGameManager : MonoBehaviour
             if (currMonsterList.Count <= 0)
             {
                 Transform act1Monster = PoolBoss.Spawn(monsterPrefabs[0].transform, spawPos1, monsterPrefabs[0].transform.rotation, null);
-                act1Monster.gameObject.GetComponent<idleHuntMonsterController>().oriBurnPos = spawPos1;
 
                 if (act1Monster != null)
                 {
+                    act1Monster.gameObject.GetComponent<idleHuntMonsterController>().oriBurnPos = spawPos1;
                     currMonsterList.Add(act1Monster.gameObject.GetComponent<idleHuntMonsterController>());
                 }
             }
@@ -915,10 +916,10 @@ public class idleHeroGameManager : MonoBehaviour
             }
 
             Transform act2Monster = PoolBoss.Spawn(monsterPrefabs[0].transform, pos0, monsterPrefabs[0].transform.rotation, null);
-            act2Monster.gameObject.GetComponent<idleHuntMonsterController>().oriBurnPos = pos0;
 
             if (act2Monster != null)
             {
+                act2Monster.gameObject.GetComponent<idleHuntMonsterController>().oriBurnPos = pos0;
                 currMonsterList.Add(act2Monster.gameObject.GetComponent<idleHuntMonsterController>());
             }
         }
@@ -1169,10 +1170,10 @@ public class idleHeroGameManager : MonoBehaviour
         spawnPointPos = spawPos0 + (spawPos1 - spawPos0) * randomFlag;
         
         Transform burnMonster = PoolBoss.Spawn(monsterPrefabs[(int)attributeConfig.enemyType].transform, spawnPointPos, monsterPrefabs[(int)attributeConfig.enemyType].transform.rotation, null);
-        burnMonster.gameObject.GetComponent<idleHuntMonsterController>().oriBurnPos = spawnPointPos;
         
         if (burnMonster != null)
         {
+            burnMonster.gameObject.GetComponent<idleHuntMonsterController>().oriBurnPos = spawnPointPos;
             if (attributeConfig.isBoss)
             {
                 // Bosses are 30% larger, 25% slower and start with double health.

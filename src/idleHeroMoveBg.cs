@@ -207,9 +207,9 @@ public class idleHeroMoveBg : MonoBehaviour {
     float scale;
     int randomIndex;
 
-    // Local z span for items. With upLength 40 and localScale.z 2 it is 20; with rowNum 16 each
-    // row is 1.25 deep, so row 0 covers -5 to -3.75.
-    scale = upLength / terrain_mesh_down.localScale.z;
+    // Local z span for items: the filled tile's length over its z scale. With length 40 and
+    // localScale.z 2 it is 20; with rowNum 16 each row is 1.25 deep, so row 0 covers -5 to -3.75.
+    scale = (isUp ? upLength : downLength) / meshTransForm.localScale.z;
 
     for (int col = 0; col < rowNum; col++) {
       // i 0 is the left roadside (x -1 to -1.7), i 1 the right (x 1 to 1.7).

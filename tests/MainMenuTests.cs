@@ -136,6 +136,8 @@ public class MergeRuleTests
             play.Mouse("up", 2);
             Assert.Equal(2, Assert.Single(play.Data.heroAreaList).areaID);
             Assert.Equal((0, 2), (play.UnitsIn(0), play.UnitsIn(2)));
+            Assert.Equal(2, play.Manager.currHeroList.Count);
+            Assert.All(play.Manager.currHeroList, hero => Assert.True(hero.gameObject.activeSelf));
 
             play.Mouse("down", 2);
             play.Mouse("move", 5);

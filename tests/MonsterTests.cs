@@ -136,8 +136,11 @@ public class MonsterTests
             Assert.Equal(z + HuntScene.RoadWidth * 2.5f, end.transform.position.z, 3);
             Assert.Equal(play.Manager.sceneGrp.transform, last.transform.parent);
             Assert.Same(last, play.Manager.currMonsterList[play.Manager.currMonsterList.Count - 1]);
-            first.dead();
+            first.attackFinished();
+            first.Damage(first.currentHealth, 1);
             Assert.Single(play.Manager.currMonsterList, m => m.enemyType == ENEMY_TYPE.ENDPOINT);
+            play.Do("wait 2.1");
+            Assert.False(first.animator.GetBool("isAttacking"));
         }
     }
 
@@ -160,6 +163,11 @@ public class MonsterTests
             Assert.False(wolf.dizzyEffect.activeSelf);
             Assert.False(wolf.navMeshAgent.isStopped);
             Assert.True(wolf.animator.GetBool("isRunning"));
+
+            wolf.dizzyStart();
+            wolf.dead();
+            play.Do("wait 2.5");
+            Assert.False(wolf.animator.GetBool("isRunning"));
         }
     }
 

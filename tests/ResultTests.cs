@@ -69,6 +69,11 @@ public class ResultTests
     {
         using (var play = Play.Fight(0))
         {
+            var beast = new GameObject("beast") { tag = "animals" };
+            beast.AddComponent<BoxCollider>().isTrigger = true;
+            beast.transform.position = play.Manager.currArcherHero.transform.position;
+            play.Do("wait 0.1");
+            Assert.Equal("Caught by an animal", play.UI.currFailReasongStr);
             AtHero(play, ENEMY_TYPE.TORCH, 0);
             play.Do("wait 0.1");
             Assert.Equal("Burned by a torch", play.UI.currFailReasongStr);

@@ -88,6 +88,9 @@ public class SmallBehaviourTests
             Assert.InRange(Vector3.Distance(place, camera.position), 0f, 0.15f);
             play.Do("wait 0.4");
             Assert.Equal(place, camera.position);
+
+            play.Do("call MainCamera PlayShake", "wait 0.2", "call MainCamera PlayShake", "wait 0.6");
+            Assert.Equal(place, camera.position);
         }
     }
 

@@ -199,19 +199,20 @@ namespace BehaviorDesigner.Runtime.Tactical {
         }
         /// <summary>
         /// A hostage (NORMALMAN) dies only on touching a live bear, and that bear is stopped.
-        /// Heroes die on live animals and on skill attacks with fail reason 0, and on explore areas
+        /// Heroes die on live animals (and on animals with no controller, which are never dead) and on
+        /// skill attacks with fail reason 0, and on explore areas
         /// with fail reason 3.
         /// </summary>
         void OnTriggerEnter(Collider c) {
             if (c.tag == "exploreArea" || c.tag == "animals" || c.tag == "skillAtk") {
                 if (this.attrib.type == HERO_TYPE.NORMALMAN) {
-                    if (c.tag == "animals" && c.gameObject.GetComponent<idleHuntMonsterController>().IsAlive() && (c.gameObject.GetComponent<idleHuntMonsterController>().enemyType == ENEMY_TYPE.BEAR || c.gameObject.GetComponent<idleHuntMonsterController>().enemyType == ENEMY_TYPE.BEAR_2)) {
+                    if (c.tag == "animals" && c.gameObject.GetComponent<idleHuntMonsterController>() != null && c.gameObject.GetComponent<idleHuntMonsterController>().IsAlive() && (c.gameObject.GetComponent<idleHuntMonsterController>().enemyType == ENEMY_TYPE.BEAR || c.gameObject.GetComponent<idleHuntMonsterController>().enemyType == ENEMY_TYPE.BEAR_2)) {
                         idleHeroGameManager.Instance.uiController.currFailReasongStr = idleHeroGameManager.Instance.failReasonStr[1];
                         c.gameObject.GetComponent<idleHuntMonsterController>().bearStop();
                         this.deadStart();
                     }
                 }else if (c.tag == "animals" || c.tag == "skillAtk") {
-                    if (c.tag == "animals" && c.gameObject.GetComponent<idleHuntMonsterController>().IsAlive()) {
+                    if (c.tag == "animals" && (c.gameObject.GetComponent<idleHuntMonsterController>() == null || c.gameObject.GetComponent<idleHuntMonsterController>().IsAlive())) {
                         idleHeroGameManager.Instance.uiController.currFailReasongStr = idleHeroGameManager.Instance.failReasonStr[0];
                         this.deadStart();
                     }else if (c.tag == "skillAtk") {

@@ -529,9 +529,9 @@ namespace BehaviorDesigner.Runtime.Tactical
 
             if (enemyType == ENEMY_TYPE.ELEPHANT || enemyType == ENEMY_TYPE.ELEPHANT_2)
             {
-                // Crossing a third of health triggers one immediate lane attack. The flag keeps
-                // this to once per spawn, and OnEnable clears it.
-                if (!elephantLowBlood && currentHealth < startHealth * 1.0f / 3.0f)
+                // Crossing a third of health alive triggers one immediate lane attack. The flag
+                // keeps this to once per spawn, and OnEnable clears it.
+                if (!elephantLowBlood && currentHealth > 0 && currentHealth < startHealth * 1.0f / 3.0f)
                 {
                     elephantLowBlood = true;
                     CancelInvoke("startSkillAttack");
@@ -582,6 +582,8 @@ namespace BehaviorDesigner.Runtime.Tactical
         {
             // Setting health to 0 makes IsAlive false even when death is caused without damage.
             currentHealth = 0;
+            // A pending stun end would set the corpse running again.
+            CancelInvoke("dizzyEnd");
             GetComponent<Animator>().SetBool("isAttacking", false);
             GetComponent<Animator>().SetBool("isRunning", false);
             GetComponent<Animator>().SetBool("isDead", true);
@@ -621,8 +623,10 @@ namespace BehaviorDesigner.Runtime.Tactical
             if (enemyType == ENEMY_TYPE.ELEPHANT || enemyType == ENEMY_TYPE.ELEPHANT_2)
             {
                 transform.DOKill();
+                // A dead elephant makes no further lane attacks.
+                CancelInvoke("startSkillAttack");
                 // Only the last elephant in the list spawns a follow-up monster 2.5 road widths
-                // ahead. It also stops further lane attacks.
+                // ahead.
                 if (idleHeroGameManager.Instance.currMonsterList.Contains(this) && idleHeroGameManager.Instance.currMonsterList.IndexOf(this) == idleHeroGameManager.Instance.currMonsterList.Count - 1)
                 {
                     Vector3 monsterPos = new Vector3(idleHeroGameManager.Instance.mapCenter.position.x,
@@ -631,7 +635,6 @@ namespace BehaviorDesigner.Runtime.Tactical
                     Transform id_monster = (Transform)PoolBoss.Spawn(idleHeroGameManager.Instance.monsterPrefabs[17].transform, monsterPos,
                     idleHeroGameManager.Instance.monsterPrefabs[17].transform.rotation, idleHeroGameManager.Instance.moveBgController.transform);
                     idleHeroGameManager.Instance.currMonsterList.Add(id_monster.gameObject.GetComponent<idleHuntMonsterController>());
-                    CancelInvoke("startSkillAttack");
                 }
                 // The dead elephant is moved to the end of the list and reparented to the scene
                 // group with its world position kept, so it no longer moves with the hero group.
