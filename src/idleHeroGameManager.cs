@@ -846,13 +846,11 @@ public class idleHeroGameManager : MonoBehaviour
     public void showTutorialMonster()
     {
 
-        float minZpos = -4.16f;
+        float minXpos = -4.16f;
 
-        float maxZpos = -1.7f;
-        float randPosZ;
-        // This random value is used as the x coordinate despite the variable names.
-        randPosZ = UnityEngine.Random.Range(minZpos, maxZpos);
-        Transform obj = PoolBoss.Spawn(monsterPrefabs[0].transform, new Vector3(randPosZ, monsterPrefabs[0].transform.position.y, sceneCenter.position.z + moveBgController.roadMonsterWidth), monsterPrefabs[0].transform.rotation, moveBgController.transform);
+        float maxXpos = -1.7f;
+        float randPosX = UnityEngine.Random.Range(minXpos, maxXpos);
+        Transform obj = PoolBoss.Spawn(monsterPrefabs[0].transform, new Vector3(randPosX, monsterPrefabs[0].transform.position.y, sceneCenter.position.z + moveBgController.roadMonsterWidth), monsterPrefabs[0].transform.rotation, moveBgController.transform);
         obj.Find("shotTutorialTxt").gameObject.SetActive(true);
     }
 
