@@ -416,7 +416,7 @@ public class idleHeroGameManager : MonoBehaviour
         uiController.getPowerMultiNum();
     }
 
-    public void drawDenfenseWall()
+    public void handleTouches()
     {
         // Handles every active touch separately, by finger id.
         foreach (Touch touch in Input.touches)
@@ -1413,7 +1413,7 @@ public class idleHeroGameManager : MonoBehaviour
     #region HeroController
     void Update()
     {
-        drawDenfenseWall();
+        handleTouches();
     }
 
     public void gameAddMoney(int coinValue, bool isDiamond) {
