@@ -1212,7 +1212,7 @@ public class idleHeroGameManager : MonoBehaviour
         loadGame();
         creatAreaHeros(true);
         // Keeps the screen from dimming during idle play.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         VIEW_PORT_LEFT_BOTTOM = new Vector3(0, 0, 0);
         // Touch positions are later clamped to these screen bounds before raycasting.
@@ -1324,7 +1324,7 @@ public class idleHeroGameManager : MonoBehaviour
         }
         using (var reader = ES3Reader.Create(gameDataFile))
         {
-            gameStutasData = (gameSaveData)reader.Read<gameSaveData>(gameDataTag);
+            gameStutasData = reader.Read<gameSaveData>(gameDataTag);
 
             // A saved level beyond the configured count wraps to level 1, so creatLevel never
             // indexes past levelConfigs.

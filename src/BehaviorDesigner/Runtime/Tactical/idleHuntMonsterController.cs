@@ -554,11 +554,11 @@ namespace BehaviorDesigner.Runtime.Tactical
             // shows normal text.
             if (isHead > 1)
             {
-                id_clone = (Transform)PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect, dmgPos, idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect.rotation, null);
+                id_clone = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect, dmgPos, idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect.rotation, null);
             }
             else
             {
-                id_clone = (Transform)PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgNormalTxtEffect, dmgPos, idleHeroGameManager.Instance.monsterDmgNormalTxtEffect.rotation, null);
+                id_clone = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgNormalTxtEffect, dmgPos, idleHeroGameManager.Instance.monsterDmgNormalTxtEffect.rotation, null);
             }
             id_clone.position = dmgPos;
             id_clone.gameObject.GetComponent<TextMeshPro>().color = UnityEngine.Color.white;
@@ -632,7 +632,7 @@ namespace BehaviorDesigner.Runtime.Tactical
                     Vector3 monsterPos = new Vector3(idleHeroGameManager.Instance.mapCenter.position.x,
                             idleHeroGameManager.Instance.monsterPrefabs[17].transform.position.y,
                             transform.position.z + idleHeroGameManager.Instance.moveBgController.roadMonsterWidth * 2.5f);
-                    Transform id_monster = (Transform)PoolBoss.Spawn(idleHeroGameManager.Instance.monsterPrefabs[17].transform, monsterPos,
+                    Transform id_monster = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterPrefabs[17].transform, monsterPos,
                     idleHeroGameManager.Instance.monsterPrefabs[17].transform.rotation, idleHeroGameManager.Instance.moveBgController.transform);
                     idleHeroGameManager.Instance.currMonsterList.Add(id_monster.gameObject.GetComponent<idleHuntMonsterController>());
                 }
