@@ -493,8 +493,7 @@ public class UIController : MonoBehaviour
     //更新UI的回调函数
     public void clickUpdateBtn(int index) 
     {
-        int updateMoney = 0;
-        updateMoney = idleHeroGameManager.Instance.currLevelUpMoney(index);
+        int updateMoney = idleHeroGameManager.Instance.currLevelUpMoney(index);
 
 
         if (index == 0)

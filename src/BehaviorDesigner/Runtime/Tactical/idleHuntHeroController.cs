@@ -273,10 +273,9 @@ namespace BehaviorDesigner.Runtime.Tactical {
             isHeroStartShot = true;
         }
         public void Damage(float amount) {
-            float trueDamage = amount;
             // Life is clamped at 0, so an overkill hit still reads as exactly zero and triggers
             // deadStart once it arrives.
-            attrib.currLife = Mathf.Max(attrib.currLife - trueDamage, 0);
+            attrib.currLife = Mathf.Max(attrib.currLife - amount, 0);
             if (attrib.currLife == 0) {
                 this.deadStart();
             }

@@ -294,7 +294,6 @@ namespace BehaviorDesigner.Runtime.Tactical
                 return;
             }
 
-            Vector3 monPosition = Camera.main.WorldToScreenPoint(transform.position);
             // The bear starts its run once, within 1.5 road widths, and isChasing blocks any
             // repeat.
             if (Vector3.Distance(transform.position, idleHeroGameManager.Instance.currArcherHero.transform.position) <= idleHeroGameManager.Instance.moveBgController.roadMonsterWidth * 1.5f)
@@ -505,17 +504,15 @@ namespace BehaviorDesigner.Runtime.Tactical
                 return;
             }
 
-            float damageAmount = amount;
-
             // Health is clamped at 0, so the exact equality checks for death hold.
-            currentHealth = Mathf.Max(currentHealth - damageAmount, 0);
+            currentHealth = Mathf.Max(currentHealth - amount, 0);
             spawnTxtEffect(amount, 0, multiPower);
 
             // Fury fills by the raw damage dealt, capped at the maximum, but never while fury is
             // already running.
             if (!idleHeroGameManager.Instance.isFuryStart)
             {
-                idleHeroGameManager.Instance.currentFuryValue = idleHeroGameManager.Instance.currentFuryValue + damageAmount;
+                idleHeroGameManager.Instance.currentFuryValue = idleHeroGameManager.Instance.currentFuryValue + amount;
                 if (idleHeroGameManager.Instance.currentFuryValue > (idleHeroGameManager.Instance.baseFuryMaxValue))
                 {
                     idleHeroGameManager.Instance.currentFuryValue = (idleHeroGameManager.Instance.baseFuryMaxValue);
