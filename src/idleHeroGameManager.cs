@@ -850,7 +850,7 @@ public class idleHeroGameManager : MonoBehaviour
 
         float maxXpos = -1.7f;
         float randPosX = UnityEngine.Random.Range(minXpos, maxXpos);
-        Transform obj = PoolBoss.Spawn(monsterPrefabs[0].transform, new Vector3(randPosX, monsterPrefabs[0].transform.position.y, sceneCenter.position.z + moveBgController.roadMonsterWidth), monsterPrefabs[0].transform.rotation, moveBgController.transform);
+        Transform obj = PoolBoss.Spawn(monsterPrefabs[(int)ENEMY_TYPE.WOLF].transform, new Vector3(randPosX, monsterPrefabs[(int)ENEMY_TYPE.WOLF].transform.position.y, sceneCenter.position.z + moveBgController.roadMonsterWidth), monsterPrefabs[(int)ENEMY_TYPE.WOLF].transform.rotation, moveBgController.transform);
         obj.Find("shotTutorialTxt").gameObject.SetActive(true);
     }
 
@@ -884,7 +884,7 @@ public class idleHeroGameManager : MonoBehaviour
             spawPos1 = stackPos - (mapCenter.position - stackPos) * 0.5f;
             if (currMonsterList.Count <= 0)
             {
-                Transform act1Monster = PoolBoss.Spawn(monsterPrefabs[0].transform, spawPos1, monsterPrefabs[0].transform.rotation, null);
+                Transform act1Monster = PoolBoss.Spawn(monsterPrefabs[(int)ENEMY_TYPE.WOLF].transform, spawPos1, monsterPrefabs[(int)ENEMY_TYPE.WOLF].transform.rotation, null);
 
                 if (act1Monster != null)
                 {
@@ -913,7 +913,7 @@ public class idleHeroGameManager : MonoBehaviour
                 pos0 = pos0 + (pos1 - pos0) * radio;
             }
 
-            Transform act2Monster = PoolBoss.Spawn(monsterPrefabs[0].transform, pos0, monsterPrefabs[0].transform.rotation, null);
+            Transform act2Monster = PoolBoss.Spawn(monsterPrefabs[(int)ENEMY_TYPE.WOLF].transform, pos0, monsterPrefabs[(int)ENEMY_TYPE.WOLF].transform.rotation, null);
 
             if (act2Monster != null)
             {
@@ -1036,7 +1036,7 @@ public class idleHeroGameManager : MonoBehaviour
                             sourceList.Remove(sourceList[random_index]);
                         }
                         // The first two lanes in the shuffled order get the level's own door
-                        // prefab, and the other seven get prefab 11. That puts the two real doors
+                        // prefab, and the other seven get a torch. That puts the two real doors
                         // in random lanes.
                         for (int j = 0; j < tempList.Count; j++) {
                             if (j == 0 || j == 1)
@@ -1049,7 +1049,7 @@ public class idleHeroGameManager : MonoBehaviour
                             }
                             else {
                                 spawPosX = minXpos + tempList[j] * moveBgController.roadMonsterWidth / 9 - moveBgController.roadMonsterWidth / 18;
-                                spawMonsterTF = PoolBoss.Spawn(monsterPrefabs[11].transform, new Vector3(spawPosX, -0.388f, spawPosZ), monsterPrefabs[(int)currMonsterLevelList[i].enemyType].transform.rotation, moveBgController.transform);
+                                spawMonsterTF = PoolBoss.Spawn(monsterPrefabs[(int)ENEMY_TYPE.TORCH].transform, new Vector3(spawPosX, -0.388f, spawPosZ), monsterPrefabs[(int)currMonsterLevelList[i].enemyType].transform.rotation, moveBgController.transform);
                             }
                             if (spawMonsterTF != null)
                             {
@@ -1082,24 +1082,24 @@ public class idleHeroGameManager : MonoBehaviour
                             sourceList.Remove(sourceList[random_index]);
                         }
                         for (int j = 0; j < tempList.Count; j++) {
-                            // This lane and the one below it get prefab 14, and every other lane
-                            // gets prefab 11. Lane 1 has no lane below it, so lane 2 is used as
+                            // This lane and the one below it get a door, and every other lane
+                            // gets a torch. Lane 1 has no lane below it, so lane 2 is used as
                             // its partner. The shuffled order does not matter here, because the
                             // position depends only on the lane value.
                             if (spawnIndex == tempList[j])
                             {
                                 spawPosX = minXpos + tempList[j] * moveBgController.roadMonsterWidth / 9 - moveBgController.roadMonsterWidth / 18;
-                                spawMonsterTF = PoolBoss.Spawn(monsterPrefabs[14].transform, new Vector3(spawPosX, -0.388f, spawPosZ), monsterPrefabs[(int)currMonsterLevelList[i].enemyType].transform.rotation, moveBgController.transform);
+                                spawMonsterTF = PoolBoss.Spawn(monsterPrefabs[(int)ENEMY_TYPE.DOOR].transform, new Vector3(spawPosX, -0.388f, spawPosZ), monsterPrefabs[(int)currMonsterLevelList[i].enemyType].transform.rotation, moveBgController.transform);
                             }
                             else if (spawnIndex == 1 && 2 == tempList[j] || spawnIndex == 9 && 8 == tempList[j] || (spawnIndex-1) == tempList[j])
                             {
                                 spawPosX = minXpos + tempList[j] * moveBgController.roadMonsterWidth / 9 - moveBgController.roadMonsterWidth / 18;
-                                spawMonsterTF = PoolBoss.Spawn(monsterPrefabs[14].transform, new Vector3(spawPosX, -0.388f, spawPosZ), monsterPrefabs[(int)currMonsterLevelList[i].enemyType].transform.rotation, moveBgController.transform);
+                                spawMonsterTF = PoolBoss.Spawn(monsterPrefabs[(int)ENEMY_TYPE.DOOR].transform, new Vector3(spawPosX, -0.388f, spawPosZ), monsterPrefabs[(int)currMonsterLevelList[i].enemyType].transform.rotation, moveBgController.transform);
                             }
                             else
                             {
                                 spawPosX = minXpos + tempList[j] * moveBgController.roadMonsterWidth / 9 - moveBgController.roadMonsterWidth / 18;
-                                spawMonsterTF = PoolBoss.Spawn(monsterPrefabs[11].transform, new Vector3(spawPosX, -0.388f, spawPosZ), monsterPrefabs[(int)currMonsterLevelList[i].enemyType].transform.rotation, moveBgController.transform);
+                                spawMonsterTF = PoolBoss.Spawn(monsterPrefabs[(int)ENEMY_TYPE.TORCH].transform, new Vector3(spawPosX, -0.388f, spawPosZ), monsterPrefabs[(int)currMonsterLevelList[i].enemyType].transform.rotation, moveBgController.transform);
                             }
                             if (spawMonsterTF != null)
                             {

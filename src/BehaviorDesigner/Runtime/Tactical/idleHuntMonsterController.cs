@@ -622,15 +622,15 @@ namespace BehaviorDesigner.Runtime.Tactical
                 transform.DOKill();
                 // A dead elephant makes no further lane attacks.
                 CancelInvoke("startSkillAttack");
-                // Only the last elephant in the list spawns a follow-up monster 2.5 road widths
+                // Only the last elephant in the list spawns the end point 2.5 road widths
                 // ahead.
                 if (idleHeroGameManager.Instance.currMonsterList.Contains(this) && idleHeroGameManager.Instance.currMonsterList.IndexOf(this) == idleHeroGameManager.Instance.currMonsterList.Count - 1)
                 {
                     Vector3 monsterPos = new Vector3(idleHeroGameManager.Instance.mapCenter.position.x,
-                            idleHeroGameManager.Instance.monsterPrefabs[17].transform.position.y,
+                            idleHeroGameManager.Instance.monsterPrefabs[(int)ENEMY_TYPE.ENDPOINT].transform.position.y,
                             transform.position.z + idleHeroGameManager.Instance.moveBgController.roadMonsterWidth * 2.5f);
-                    Transform id_monster = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterPrefabs[17].transform, monsterPos,
-                    idleHeroGameManager.Instance.monsterPrefabs[17].transform.rotation, idleHeroGameManager.Instance.moveBgController.transform);
+                    Transform id_monster = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterPrefabs[(int)ENEMY_TYPE.ENDPOINT].transform, monsterPos,
+                    idleHeroGameManager.Instance.monsterPrefabs[(int)ENEMY_TYPE.ENDPOINT].transform.rotation, idleHeroGameManager.Instance.moveBgController.transform);
                     idleHeroGameManager.Instance.currMonsterList.Add(id_monster.gameObject.GetComponent<idleHuntMonsterController>());
                 }
                 // The dead elephant is moved to the end of the list and reparented to the scene
