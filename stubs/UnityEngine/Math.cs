@@ -267,6 +267,8 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float Deg2Rad = (float)(Math.PI / 180);
+
         public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Atan(float f) { return (float)Math.Atan(f); }

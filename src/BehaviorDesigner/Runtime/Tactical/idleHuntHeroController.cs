@@ -184,17 +184,17 @@ namespace BehaviorDesigner.Runtime.Tactical {
             }
             this.transform.localEulerAngles = new Vector3(this.transform.localEulerAngles.x, yAngle, this.transform.localEulerAngles.z);
             
-            // The sideways drift follows the facing angle. 0.01745329 is pi/180, so the angle is
-            // turned into radians before Atan. For a 10 degree right turn that gives Atan(0.1745)
-            // ≈ 0.173, times BgSpeed and the frame time. The move is relative with zero duration,
-            // so the offset is applied at once each frame.
+            // The sideways drift follows the facing angle, turned into radians before Atan. For a
+            // 10 degree right turn that gives Atan(0.1745) ≈ 0.173, times BgSpeed and the frame
+            // time. The move is relative with zero duration, so the offset is applied at once
+            // each frame.
             if (yAngle >= leftMaxAngle && yAngle < 360) {
                 // A left turn measures 360 - yAngle, and the sign is flipped so the drift goes
                 // toward negative local X.
-                this.transform.DOLocalMoveX(Mathf.Atan(0.01745329f * (360 - (yAngle))) * -idleHeroGameManager.Instance.moveBgController.BgSpeed * Time.smoothDeltaTime, 0).SetRelative();
+                this.transform.DOLocalMoveX(Mathf.Atan(Mathf.Deg2Rad * (360 - (yAngle))) * -idleHeroGameManager.Instance.moveBgController.BgSpeed * Time.smoothDeltaTime, 0).SetRelative();
             }
             else if (yAngle >= 0 && yAngle <= rightMaxAngle) {
-                this.transform.DOLocalMoveX(Mathf.Atan(0.01745329f * (yAngle)) * idleHeroGameManager.Instance.moveBgController.BgSpeed * Time.smoothDeltaTime, 0).SetRelative();
+                this.transform.DOLocalMoveX(Mathf.Atan(Mathf.Deg2Rad * (yAngle)) * idleHeroGameManager.Instance.moveBgController.BgSpeed * Time.smoothDeltaTime, 0).SetRelative();
             }
         }
         /// <summary>
