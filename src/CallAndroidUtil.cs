@@ -2,23 +2,23 @@ using UnityEngine;
 
 public class CallAndroidUtil
 {
-	static CallAndroidUtil getInstance;
+	static CallAndroidUtil instance;
 
 	public static CallAndroidUtil GetInstance
 	{
 		get
 		{
-			if (getInstance == null)
+			if (instance == null)
 			{
-				getInstance = new CallAndroidUtil();
+				instance = new CallAndroidUtil();
 			}
-			return getInstance;
+			return instance;
 
         }
 
 		set
 		{
-			getInstance = value;
+			instance = value;
         }
     }
 
