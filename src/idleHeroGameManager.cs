@@ -876,7 +876,7 @@ public class idleHeroGameManager : MonoBehaviour
     }
 
     public void showLevelTutorialMonster(int step, Vector3 stackPos) {
-        Vector3 spawPos1, spawPos2;
+        Vector3 spawPos1;
         if (step == 0)
         {
             // Places the monster beyond stackPos on the far side from mapCenter, at half the
