@@ -199,9 +199,8 @@ namespace BehaviorDesigner.Runtime.Tactical {
         }
         /// <summary>
         /// A hostage (NORMALMAN) dies only on touching a live bear, and that bear is stopped.
-        /// Heroes die on live animals (and on animals with no controller, which are never dead) and on
-        /// skill attacks with fail reason 0, and on explore areas
-        /// with fail reason 3.
+        /// Heroes die on live animals (and on animals with no controller, which are never dead) and
+        /// on skill attacks with fail reason 0, and on explore areas with fail reason 3.
         /// </summary>
         void OnTriggerEnter(Collider c) {
             if (c.tag == "exploreArea" || c.tag == "animals" || c.tag == "skillAtk") {
